@@ -22,6 +22,8 @@ public class AdMobIntersAd
 
 public class AdMobUtility : MonoBehaviour
 {
+	public class BANNER_TYPE : AdmobPosition { }
+
 	public AdMobBannerAd[] BannerAd;
 	public AdMobIntersAd[] IntersAd;
 	private List<BannerView> bannerViewList;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using TableDefinition;
+using static TableDefinition;
 
 /// <summary>
 /// DB操作用ユーティリティクラス
