@@ -96,7 +96,7 @@ public class AlchemyController : MonoBehaviour
 			Image image = selectedItemList[i].transform.FindChild("Frame/Item").GetComponent<Image>();
 			image.sprite = SingletonMonoBehaviour<SpriteList>.Instance.GetItem(itemEntity.SpriteName);
 			
-			ExecuteButton.interactable = true;
+			ExecuteButton.interactable = null != this.targetMonster;
 		}
 		
 		if (SingletonMonoBehaviour<GameData>.Instance.CurrentMonster.Equals(0))

@@ -172,7 +172,7 @@ public class  BattleController :  MonoBehaviour
                     "from"			,1f,
                     "to"			,0f,
                     "time"			,5f,
-                    "onupdate"	    ,"SetAlpha",
+                    "onupdate"	    ,"SetEnemyImageAlpha",
                     "oncomplete"    ,"OnComplete_EnemyHidden"
                 ));
 			}

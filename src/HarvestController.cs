@@ -42,8 +42,8 @@ public class HarvestController : MonoBehaviour
 	public GameObject MovieRewardPanel;       // 動画報酬パネル
     /// <summary>
     /// Gold threshold: the reward panel opens on the frame where gold first climbs from below this
-    /// value to at least it. Nothing here ever assigns it, so while null the panel never opens from
-    /// this check.
+    /// value to at least it. Start takes it from the current stage's monster (reward_offer); while
+    /// null the panel never opens from this check.
     /// </summary>
     private int? RewardOffer;                 // 他の動画報酬をオファーした時のゴールド値
     public int RewardGold;                    // 動画報酬ゴールド
@@ -213,6 +213,10 @@ public class HarvestController : MonoBehaviour
             MovieBonusButton.SetActive( false );
         }
 
+        if ( SingletonMonoBehaviour<GameData>.Instance.NowStage < SingletonMonoBehaviour<DbData>.Instance.MonsterList.Count )
+        {
+            RewardOffer = SingletonMonoBehaviour<DbData>.Instance.MonsterList[ SingletonMonoBehaviour<GameData>.Instance.NowStage ].RewardOffer;
+        }
         preGold = SingletonMonoBehaviour<GameData>.Instance.Gold;
         preLevel = SingletonMonoBehaviour<GameData>.Instance.Level;
 
@@ -306,7 +310,7 @@ public class HarvestController : MonoBehaviour
 		// 出現した動画アイテムがしばらく取得されなかったら削除
 		if ( -1 < movieItemIndex )
 		{
-            var span = DateTime.Now - SingletonMonoBehaviour<GameData>.Instance.ItemPopupTimeList[ movieItemIndex ];
+            var span = DateTime.Now - SingletonMonoBehaviour<GameData>.Instance.ItemPopupTimeList[ SingletonMonoBehaviour<DbData>.Instance.HarvestItemList.FindIndex( item => item.ItemType.Equals( 2 ) ) ];
             // After 180 seconds an uncollected video item is removed and its slot freed.
             if ( 180d < span.Value.TotalSeconds )
 			{
@@ -315,6 +319,7 @@ public class HarvestController : MonoBehaviour
                 SingletonMonoBehaviour<GameData>.Instance.Save();
 
                 Destroy( GetMovieItem() );
+                movieItemIndex = -1;
 			}
 		}
 
@@ -539,7 +544,7 @@ public class HarvestController : MonoBehaviour
         bonusStartTime = DateTime.Now;
         // Spawns one item for each empty saved slot. popupHarvestItem fills these slots during the
         // loop.
-        foreach ( var itemId in SingletonMonoBehaviour<GameData>.Instance.HarvestItemList )
+        foreach ( var itemId in SingletonMonoBehaviour<GameData>.Instance.HarvestItemList.ToArray() )
         {
             if ( itemId.Equals( 0 ) )
             {
@@ -724,6 +729,7 @@ public class HarvestController : MonoBehaviour
 		if ( movie != null && movie.isPreparedMovieReward() )
 		{
 			movieType = 1;
+			RewardGold = SingletonMonoBehaviour<DbData>.Instance.MonsterList[ SingletonMonoBehaviour<GameData>.Instance.NowStage ].RewardGold;
 			SingletonMonoBehaviour<SoundManager>.Instance.StopBGM();
 			movie.playMovieReward();
 		}

@@ -64,8 +64,10 @@ public class MenuController : MonoBehaviour
             {
                 SceneUtil.SceneChange("S11_GameClear", "S9_bgm_2", fadeInterval, Color.black, true);
             }
-
-            SceneUtil.SceneChange("S10_Harvest", "S10_bgm_1", false);
+            else
+            {
+                SceneUtil.SceneChange("S10_Harvest", "S10_bgm_1", false);
+            }
         }
     }
 

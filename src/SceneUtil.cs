@@ -117,7 +117,7 @@ public class SceneUtil
     {
         if (SingletonMonoBehaviour<SoundManager>.Instance.IsPlay)
         {
-            SingletonMonoBehaviour<SoundManager>.Instance.FadeInBGM(SingletonMonoBehaviour<SoundManager>.Instance.CurrentBgm, fadeOutInterval);
+            SingletonMonoBehaviour<SoundManager>.Instance.FadeOutBGM(fadeOutInterval);
         }
 
         SingletonMonoBehaviour<SoundManager>.Instance.FadeInBGM(bgmName, fadeInInterval);

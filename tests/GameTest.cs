@@ -93,12 +93,12 @@ public abstract class GameTest : IDisposable
 		if (t.IsArray && t.GetElementType() == typeof(Sprite)) {
 			return new[] { Resources.Load<Sprite>("Sprites/" + name + "0"), Resources.Load<Sprite>("Sprites/" + name + "1") };
 		}
-		if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) {
+		if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && !t.GetGenericArguments()[0].IsValueType && t.GetGenericArguments()[0] != typeof(string)) {
 			var list = (IList)Activator.CreateInstance(t);
 			for (int i = 0; i < 3; i++) {
 				list.Add(Make(t.GetGenericArguments()[0], name + i, parent));
 			}
-			return list[0] == null ? null : list;
+			return list;
 		}
 		return null;
 	}

@@ -54,11 +54,12 @@ namespace UnityEngine
 		/// dataPath を渡すと Application.persistentDataPath をそこにする。</summary>
 		public static void Clear(string dataPath = null)
 		{
-			foreach (GameObject go in objects) {
-				go.destroyed = true;
-				foreach (Component c in go.components) {
-					c.destroyed = true;
+			// アプリの終了と同じく OnDisable と OnDestroy を呼んでから捨てる
+			foreach (GameObject go in objects.ToArray()) {
+				foreach (Component c in go.components.ToArray()) {
+					destroyComponent(c);
 				}
+				go.destroyed = true;
 			}
 			objects.Clear();
 			destroyQueue.Clear();
@@ -143,7 +144,7 @@ namespace UnityEngine
 				}
 				if (!co.owner.gameObject.live || co.owner.destroyed) {
 					co.done = true;
-				} else if (time >= co.resumeTime && (co.waitFor == null || co.waitFor.done)) {
+				} else if (co.steppedFrame < frameCount && time >= co.resumeTime && (co.waitFor == null || co.waitFor.done)) {
 					step(co);
 				}
 			}
@@ -405,6 +406,7 @@ namespace UnityEngine
 		// 次の yield まで進め、何を待つかを決める
 		private static void step(Coroutine co)
 		{
+			co.steppedFrame = frameCount;
 			bool more;
 			try {
 				more = co.routine.MoveNext();

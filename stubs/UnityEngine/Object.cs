@@ -296,6 +296,7 @@ namespace UnityEngine
 		internal IEnumerator routine;
 		internal string methodName;
 		internal float resumeTime;
+		internal int steppedFrame;
 		internal Coroutine waitFor;
 		internal bool done;
 	}
