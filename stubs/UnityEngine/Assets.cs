@@ -16,7 +16,6 @@ namespace UnityEngine
 	public enum TextureFormat
 	{
 		RGB24 = 3,
-		RGBA32 = 4,
 	}
 
 	public class Texture2D : Texture

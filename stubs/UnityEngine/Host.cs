@@ -554,7 +554,7 @@ namespace UnityEngine
 			for (Type t = from.GetType(); t != typeof(Object); t = t.BaseType) {
 				bool engine = t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.IsNotSerialized || f.IsInitOnly) {
+					if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly) {
 						continue;
 					}
 					if (engine || f.IsPublic || f.IsDefined(typeof(SerializeField), false)) {

@@ -72,10 +72,6 @@ namespace UnityEngine
 	public enum TouchPhase
 	{
 		Began,
-		Moved,
-		Stationary,
-		Ended,
-		Canceled,
 	}
 
 	public struct Touch
