@@ -67,10 +67,12 @@ public class GameDataUtil
 	//終了日時の書き込み
 	public static void SaveDateTimeData(string key, DateTime? time)
 	{
-		// A null time leaves any earlier stored value in place rather than clearing it.
+		// A null time is written as the empty string, which LoadDateTimeData reads back as null.
 		if (time != null) {
 			// ToBinary keeps the DateTime kind, so FromBinary restores local or UTC as saved.
 			PlayerPrefs.SetString (key, ((DateTime)time).ToBinary().ToString());
+		} else {
+			PlayerPrefs.SetString (key, "");
 		}
 	}
 

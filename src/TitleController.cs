@@ -230,5 +230,7 @@ public class TitleController : MonoBehaviour
             SingletonMonoBehaviour<GameData>.Instance.HarvestItemPosList.Add(new Vector2(itemX, itemY));
         }
 		
+		// 初期データを保存
+		SingletonMonoBehaviour<GameData>.Instance.Save();
 	}
 }

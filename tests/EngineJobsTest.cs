@@ -86,6 +86,17 @@ public class EngineJobsTest : GameTest
 		Assert.Equal(new Vector2(1.5f, -2f), d.HarvestItemPosList[0]);
 		Assert.Equal(new DateTime?[] { now, null }, d.ItemPopupTimeList);
 
+		// 空にした日時は、次の起動でも空のまま
+		d.SnsRegistTime = now;
+		d.Save();
+		d.BattleStartTime = d.SnsRegistTime = d.ItemPopupTimeList[0] = null;
+		d.Save();
+		Host.Clear();
+		Boot.CreateManagers();
+		d = Data;
+		d.Load();
+		Assert.Equal(new DateTime?[] { null, null, null, null }, new[] { d.BattleStartTime, d.SnsRegistTime, d.ItemPopupTimeList[0], d.ItemPopupTimeList[1] });
+
 		d.DataClear();
 		Assert.True(d.IsFirstPlay);
 		Assert.Equal(1, d.Level);

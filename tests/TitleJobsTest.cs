@@ -65,6 +65,16 @@ public class TitleJobsTest : GameTest
 		Assert.Equal("S1_Title", Application.loadedLevelName);
 		Arrive("S9_Story", "S9_bgm_1");
 		Assert.Equal(new[] { "S1_Title", "S9_Story" }, Host.LoadedScenes);
+		reopen();
+	}
+
+	// アプリを閉じて開き直しても、最初のセーブが残っている
+	private static void reopen()
+	{
+		Host.Clear();
+		Boot.CreateManagers();
+		Data.Load();
+		assertStartingSave();
 	}
 
 	[Fact]
@@ -126,5 +136,6 @@ public class TitleJobsTest : GameTest
 		string first = DbData.GetStory(1, 1)[0].Story;
 		string shown = Find<Text>("StoryController/TextControllerObj").text;
 		Assert.True(shown.Length > 0 && first.StartsWith(shown));
+		reopen();
 	}
 }
