@@ -67,6 +67,12 @@ public class AlchemyController : MonoBehaviour
 			SingletonMonoBehaviour<GameData>.Instance.SetItemList.Add(0);
 		}
 		
+		// スロットが減った分は切り詰め、そのアイテムは部屋に戻す
+		if (nullCount < 0)
+		{
+			SingletonMonoBehaviour<GameData>.Instance.SetItemList.RemoveRange(maxCount, -nullCount);
+		}
+		
 		if (3 <= maxCount)
 		{
 			RectTransform rect = SelectedItems.GetComponent<RectTransform>();

@@ -147,7 +147,8 @@ public class ItemShopController : MonoBehaviour {
 			SingletonMonoBehaviour<SoundManager>.Instance.PlayBGM("bgm_main");
 			// The reward scales with the current stage's monster: a monster with RewardGold 50
 			// grants 1,000 gold.
-			MonsterEntity entity = SingletonMonoBehaviour<DbData>.Instance.MonsterList[SingletonMonoBehaviour<GameData>.Instance.NowStage];
+			// エラー対策: 全モンスター錬金後は最後のモンスター
+			MonsterEntity entity = SingletonMonoBehaviour<DbData>.Instance.MonsterList[Math.Min(SingletonMonoBehaviour<GameData>.Instance.NowStage, SingletonMonoBehaviour<DbData>.Instance.MonsterList.Count - 1)];
 			if (entity != null) {
 				SingletonMonoBehaviour<GameData>.Instance.Gold += entity.RewardGold * 20;
 				SingletonMonoBehaviour<GameData>.Instance.Save();

@@ -447,7 +447,7 @@ public  class  MonsterDetailController :  MonoBehaviour
 		case AdfurikunMovieRewardUtility.ADF_MovieStatus.OPEN:
 			break;
 		// Only a finished video pays out. The reward comes from the monster row indexed by
-		// NowStage, so NowStage must be below the list count.
+		// NowStage, kept at the last monster once every monster is fused.
 		case AdfurikunMovieRewardUtility.ADF_MovieStatus.FINISH:
 			// 画面の向きを縦に戻す
 			Screen.orientation = ScreenOrientation.Portrait;
@@ -456,7 +456,8 @@ public  class  MonsterDetailController :  MonoBehaviour
             SingletonMonoBehaviour<SoundManager>.Instance.PlayBGM(SingletonMonoBehaviour<SoundManager>.Instance.BG_BGM_NAME);
 
             //	次ステージ進出時獲得報酬を加算　
-            MonsterEntity pData = SingletonMonoBehaviour<DbData>.Instance.MonsterList[SingletonMonoBehaviour<GameData>.Instance.NowStage];
+            // エラー対策: 全モンスター錬金後は最後のモンスター
+            MonsterEntity pData = SingletonMonoBehaviour<DbData>.Instance.MonsterList[System.Math.Min(SingletonMonoBehaviour<GameData>.Instance.NowStage, SingletonMonoBehaviour<DbData>.Instance.MonsterList.Count - 1)];
             if(pData != null)
             {
                 SingletonMonoBehaviour<GameData>.Instance.Gold += pData.RewardGold;

@@ -186,8 +186,9 @@ public class SilhouetteShopController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Only rows with an owned silhouette, an unbought hint and a hint price are updated; sold-out
-	/// buy buttons are never touched.
+	/// Updates hint buttons of rows with an owned silhouette, an unbought hint and a hint price,
+	/// and buy buttons of silhouettes for sale (as Start sets them); sold-out buy buttons are never
+	/// touched.
 	/// </summary>
 	private void HintButtonRedraw() {
 		for(int i = 0; i < SingletonMonoBehaviour<DbData>.Instance.MonsterList.Count; i++) {
@@ -203,6 +204,13 @@ public class SilhouetteShopController : MonoBehaviour {
 						hintButton.interactable = false;
 					}
 				}
+			}
+			// 売り出し中のシルエットは、所持金で購入ボタンを切り替える
+			if(!SingletonMonoBehaviour<GameData>.Instance.AlchemyStatusList[i]
+			   && i <= SingletonMonoBehaviour<GameData>.Instance.NowStage
+			   && !SingletonMonoBehaviour<GameData>.Instance.SilhouetteStatusList[i]) {
+				Button buyButton = silhouetteObjList[i].transform.FindChild ("BuyButton").GetComponent<Button> ();
+				buyButton.interactable = SingletonMonoBehaviour<DbData>.Instance.MonsterList[i].Price <= SingletonMonoBehaviour<GameData>.Instance.Gold;
 			}
 		}
 	}

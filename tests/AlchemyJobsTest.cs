@@ -33,6 +33,16 @@ public class AlchemyJobsTest : GameTest
 		return c;
 	}
 
+	// レベル3（スロット3つ）、ホムンクルスと素材1, 2, 4 を持って入る錬金部屋
+	private static AlchemyController homunculusRoom()
+	{
+		Data.Level = 3;
+		Data.CurrentMonster = 3;
+		Data.ItemList.AddRange(new[] { 1, 2, 4 });
+		Data.PickupItemList.AddRange(new[] { 1, 2, 4 });
+		return room();
+	}
+
 	// 合体の演出: AlchemyPracticeController が先に Start する
 	private static Alchemist3DManager fusion()
 	{
@@ -103,11 +113,7 @@ public class AlchemyJobsTest : GameTest
 	[Fact]
 	public void AlchemyRoomPutsPickedItemsInSlotsAndGoesToTheFusion()
 	{
-		Data.Level = 3;
-		Data.CurrentMonster = 3;
-		Data.ItemList.AddRange(new[] { 1, 2, 4 });
-		Data.PickupItemList.AddRange(new[] { 1, 2, 4 });
-		AlchemyController c = room();
+		AlchemyController c = homunculusRoom();
 		Assert.Equal(1, Private<List<InterstitialAd>>(AdMobUtility.instance, "interstitialList")[0].ShowCount);
 		Assert.Equal("ホムンクルス", c.MonsterName.text);
 		Assert.Same(sprite("Silhouette/silhouette_3"), c.SilhouetteObj.sprite);
@@ -139,6 +145,21 @@ public class AlchemyJobsTest : GameTest
 		Host.Frame();
 		Assert.Equal("S4_AlchemyPractice", Application.loadedLevelName);
 		Assert.Equal("S4_bgm_1", Sound.CurrentBgm);
+	}
+
+	[Fact]
+	public void AlchemyRoomDropsTheSlotsTheNextMonsterDoesNotNeed()
+	{
+		AlchemyController c = homunculusRoom();
+		foreach (string item in new[] { "Item1", "Item2", "Item4" }) { Host.Click(button(c.Items, item)); }
+		Assert.Equal(new[] { 1, 2, 4 }, Data.SetItemList);
+		// スライム（素材2つ）に変えると、3つ目のスライムの核は部屋に戻る
+		Data.CurrentMonster = 1;
+		c = room();
+		Assert.Equal(2, c.SelectedItems.transform.childCount);
+		Assert.Equal(new[] { 1, 2 }, Data.SetItemList);
+		Assert.NotNull(c.Items.FindChild("Item4"));
+		Assert.True(c.ExecuteButton.interactable);
 	}
 
 	[Fact]
@@ -320,6 +341,14 @@ public class AlchemyJobsTest : GameTest
 		Assert.False(d.MovieRewardPanel.activeSelf);
 		Host.Frames(2);
 		Assert.True(GameObject.Find("AdfurikunMovieRewardUtility").GetComponent<AdfurikunMovieRewardUtility>().isPreparedMovieReward());
+
+		// 全モンスター錬金後は、最後のホムンクルス（reward_gold 120）
+		Data.AlchemyStatusList[1] = Data.AlchemyStatusList[2] = true;
+		d.MovieRewardPanel.SetActive(true);
+		d.OnClick_PlayMovieButton();
+		Host.Frames(2);
+		Assert.Equal(200, saved().Gold);
+		Assert.False(d.MovieRewardPanel.activeSelf);
 	}
 
 	[Fact]

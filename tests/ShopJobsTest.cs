@@ -78,6 +78,14 @@ public class ShopJobsTest : GameTest
 		// 次の動画を読み込む
 		Host.Frame();
 		Assert.True(GameObject.Find("AdfurikunMovieRewardUtility").GetComponent<AdfurikunMovieRewardUtility>().isPreparedMovieReward());
+
+		// 全モンスター錬金後は、最後のホムンクルス（reward_gold 120）: 20 × 120
+		Data.AlchemyStatusList[1] = Data.AlchemyStatusList[2] = true;
+		shop.MovieRewardPanel.SetActive(true);
+		shop.OnClick_PlayMovieButton();
+		Host.Frame();
+		Assert.Equal(4050, Data.Gold);
+		Assert.False(shop.MovieRewardPanel.activeSelf);
 	}
 
 	private static SilhouetteShopController silhouetteShop(int gold)
@@ -169,5 +177,18 @@ public class ShopJobsTest : GameTest
 		Assert.False(button(golem, "HintButton").interactable);
 		Assert.True(Host.Click(button(row(shop, 0), "HintButton")));
 		Assert.Equal("スライム", text(shop.HintPanel.transform, "Frame/Name"));
+	}
+
+	[Fact]
+	public void SilhouetteShopTurnsBuyOffWhenAHintLeavesTooLittleGold()
+	{
+		SilhouetteShopController shop = silhouetteShop(550);
+		Button golemBuy = button(row(shop, 1), "BuyButton");
+		Assert.True(golemBuy.interactable);
+		// スライムのヒント（100G）で450Gになり、ゴーレム（500G）は買えない
+		Assert.True(Host.Click(button(row(shop, 0), "HintButton")));
+		Assert.Equal(450, Data.Gold);
+		Assert.False(golemBuy.interactable);
+		Assert.False(Host.Click(golemBuy));
 	}
 }
