@@ -583,7 +583,7 @@ public class HarvestController : MonoBehaviour
         // target.
         if ( 1 < GetItemList.Count )
         {
-            for ( int i = 0; i < GetItemList.Count - 1; i++ )
+            while ( 1 < GetItemList.Count )
             {
                 Destroy( GetItemList[ 0 ] );
                 GetItemList.RemoveAt( 0 );

@@ -76,6 +76,8 @@ public class SceneUtil
         // Splits the time evenly; e.g. 1.0 s gives 0.5 s of fade-out, the scene switch, then 0.5 s
         // of fade-in.
         float interval = fadeInterval / 2;
+        // 切替を頼んだときの BGM を、読み込み後の PreviousBgm にする
+        string previousBgm = SingletonMonoBehaviour<SoundManager>.Instance.CurrentBgm;
 
         if (SingletonMonoBehaviour<SoundManager>.Instance.IsPlay)
         {   
@@ -105,7 +107,7 @@ public class SceneUtil
             interval,
             interval,
             1f,
-            () => SceneChange(nextScene)
+            () => { SceneChange(nextScene); PreviousBgm = previousBgm; }
         );
 
     }
@@ -115,6 +117,8 @@ public class SceneUtil
     /// </summary>
     public static void SceneChange(string nextScene, string bgmName, float fadeOutInterval, float fadeInInterval, Color fadeOutColor)
     {
+        // 切替を頼んだときの BGM を、読み込み後の PreviousBgm にする
+        string previousBgm = SingletonMonoBehaviour<SoundManager>.Instance.CurrentBgm;
         if (SingletonMonoBehaviour<SoundManager>.Instance.IsPlay)
         {
             SingletonMonoBehaviour<SoundManager>.Instance.FadeOutBGM(fadeOutInterval);
@@ -132,7 +136,7 @@ public class SceneUtil
             fadeOutInterval,
             fadeInInterval,
             1f,
-            () => SceneChange(nextScene)
+            () => { SceneChange(nextScene); PreviousBgm = previousBgm; }
         );
     }
 

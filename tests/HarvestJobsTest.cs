@@ -88,6 +88,19 @@ public class HarvestJobsTest : GameTest
 	}
 
 	[Fact]
+	public void ItemsTappedWhileThePlayerWalksSendItStraightOnToTheLastOne()
+	{
+		saved(DateTime.Now, 1, 1, 1, 1);
+		HarvestController h = harvest();
+		Host.Frame();
+		for (int i = 0; i < 4; i++) { Host.Tap(new Vector2(200 - 100 * i, 600)); }
+		Assert.Equal(4, h.GetItemList.Count);
+		// 最初の素材に着いたら、間の二つは飛ばして最後の素材へ
+		Assert.True(Host.Until(() => h.GetItemList.Count < 4, 60));
+		Assert.Single(h.GetItemList);
+	}
+
+	[Fact]
 	public void TimeAwayAddsOneItemPerOneAndAHalfSecondsAndNoKindStillWaitingItsInterval()
 	{
 		GameObject.Find("AdfurikunMovieRewardUtility").GetComponent<AdfurikunMovieRewardUtility>().initializeMovieReward();

@@ -48,6 +48,7 @@ public class SoundJobsTest : GameTest
 		Assert.InRange(bgm.volume, 0.3f, 0.7f);
 		Assert.True(Host.Until(() => Application.loadedLevelName == "S9_Story", 40));
 		Assert.Equal("S9_bgm_1", Sound.CurrentBgm);
+		Assert.Equal("S1_bgm_1", SceneUtil.PreviousBgm);
 		Assert.InRange(bgm.volume, 0f, 0.2f);
 		Assert.True(Host.Until(() => Faded, 40));
 		Assert.Equal(1f, bgm.volume);
@@ -63,6 +64,12 @@ public class SoundJobsTest : GameTest
 		Assert.InRange(bgm.volume, 0.3f, 0.7f);
 		Assert.True(Host.Until(() => Faded, 40));
 		Assert.Equal(1f, bgm.volume);
+
+		// 戻ると、前のシーンの曲
+		SceneUtil.SceneBack(true);
+		Host.Frame();
+		Assert.Equal("S9_Story", Application.loadedLevelName);
+		Assert.Equal("S9_bgm_1", Sound.CurrentBgm);
 	}
 
 	[Fact]
