@@ -190,5 +190,10 @@ public class ShopJobsTest : GameTest
 		Assert.Equal(450, Data.Gold);
 		Assert.False(golemBuy.interactable);
 		Assert.False(Host.Click(golemBuy));
+		// 1000Gでヒントを開き直すと、ゴーレムは買えるが先のステージのホムンクルス（800G）は売らない
+		Data.Gold = 1000;
+		Assert.True(Host.Click(button(row(shop, 0), "HintButton")));
+		Assert.True(golemBuy.interactable);
+		Assert.False(button(row(shop, 2), "BuyButton").interactable);
 	}
 }
