@@ -29,7 +29,7 @@ public class AdMobUtility : MonoBehaviour
 	private List<BannerView> bannerViewList;
 	private List<InterstitialAd> interstitialList;
 	private List<int> frequencyList;
-	private int showIntersIndex;
+	private int showIntersIndex = -1;
 
 	private static AdMobUtility mInstance = null;
 	public static AdMobUtility instance
@@ -65,7 +65,7 @@ public class AdMobUtility : MonoBehaviour
 			var c = BannerAd[i];
 			if (c.Visible)
 			{
-				bannerViewList.Add(requestBanner(c.AndroidAppID, c.Position));
+				bannerViewList.Add(requestBanner(platformAppID(c.AndroidAppID, c.IPhoneAppID), c.Position));
 			}
 			else
 			{
@@ -78,9 +78,15 @@ public class AdMobUtility : MonoBehaviour
 		for (int i = 0; i < IntersAd.Length; i++)
 		{
 			var c = IntersAd[i];
-			interstitialList.Add(requestInterstitial(c.AndroidAppID));
+			interstitialList.Add(requestInterstitial(platformAppID(c.AndroidAppID, c.IPhoneAppID)));
 			frequencyList.Add(0);
 		}
+	}
+
+	// iPhone では iPhone 用の ID、ほかは Android 用の ID
+	static string platformAppID(string androidAppID, string iPhoneAppID)
+	{
+		return Application.platform == RuntimePlatform.IPhonePlayer ? iPhoneAppID : androidAppID;
 	}
 
 	BannerView requestBanner(string adUnitId, AdPosition position)
@@ -107,7 +113,7 @@ public class AdMobUtility : MonoBehaviour
 			if (bannerViewList[index] == null)
 			{
 				var ad = BannerAd[index];
-				bannerViewList[index] = requestBanner(ad.AndroidAppID, ad.Position);
+				bannerViewList[index] = requestBanner(platformAppID(ad.AndroidAppID, ad.IPhoneAppID), ad.Position);
 			}
 			else
 			{
@@ -138,13 +144,14 @@ public class AdMobUtility : MonoBehaviour
 		try
 		{
 			frequencyList[index]++;
-			// A request is acted on only while showIntersIndex is 0; HandleAdClosed sets it back
-			// to 0.
-			if (showIntersIndex.Equals(0))
+			// A request is acted on only while showIntersIndex is -1 (no ad on screen or loading);
+			// HandleAdClosed sets it back to -1.
+			if (showIntersIndex.Equals(-1))
 			{
 				// Frequency 0 shows on every call; otherwise on every Frequency-th call, e.g.
-				// Frequency 3 shows on the third call, then the count restarts.
-				if (IntersAd[index].Frequency.Equals(0) || IntersAd[index].Frequency.Equals(frequencyList[index]))
+				// Frequency 3 shows on the third call, then the count restarts. A call held back
+				// while another ad was on screen shows at the next call.
+				if (IntersAd[index].Frequency.Equals(0) || IntersAd[index].Frequency <= frequencyList[index])
 				{
 					if (interstitialList[index].IsLoaded())
 					{
@@ -153,9 +160,11 @@ public class AdMobUtility : MonoBehaviour
 					}
 					else
 					{
-						// Not loaded yet, so it is shown as soon as loading finishes.
+						// Not loaded yet, so it is shown as soon as loading finishes; a failed load is
+						// handled as a close.
 						interstitialList[index].AdLoaded += HandleAdLoaded;
 						interstitialList[index].AdClosed += HandleAdClosed;
+						interstitialList[index].AdFailedToLoad += HandleAdClosed;
 					}
 
 					frequencyList[index] = 0;
@@ -175,10 +184,10 @@ public class AdMobUtility : MonoBehaviour
 
 	private void HandleAdClosed(object sender, EventArgs e)
 	{
-		// A shown full-screen ad is replaced with a freshly loaded one.
+		// A shown, or failed, full-screen ad is replaced with a freshly loaded one.
 		interstitialList[showIntersIndex].Destroy();
 		var ad = IntersAd[showIntersIndex];
-		interstitialList[showIntersIndex] = requestInterstitial(ad.AndroidAppID);
-		showIntersIndex = 0;
+		interstitialList[showIntersIndex] = requestInterstitial(platformAppID(ad.AndroidAppID, ad.IPhoneAppID));
+		showIntersIndex = -1;
 	}
 }

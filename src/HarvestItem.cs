@@ -54,7 +54,7 @@ public class HarvestItem : MonoBehaviour
                     if ( 0 < Input.touchCount )
                     {
                         var rect = gameObject.GetComponent<RectTransform>();
-                        for ( int i = 0; i < Input.touchCount; i++ )
+                        for ( int i = 0; i < Input.touchCount && !disabled; i++ )
                         {
                             var touch = Input.GetTouch( i );
                             // The hit box spans a full width and height on each side of the
@@ -103,6 +103,11 @@ public class HarvestItem : MonoBehaviour
 
     private void GetItem()
     {
+        // 動画の用意がない動画アイテムは取らずに残す
+        if ( ItemType.Equals( 2 ) && ( movieReward == null || !movieReward.isPreparedMovieReward() ) )
+        {
+            return;
+        }
         disabled = true;
         // Queues this item as a walk target for the controller.
         ParentObj.GetComponent<HarvestController>().GetItemList.Add( gameObject );

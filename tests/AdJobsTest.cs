@@ -92,6 +92,34 @@ public class AdJobsTest : GameTest
 		Assert.Equal(1, Private<List<int>>(AdMob, "frequencyList")[ConstValue.IntersIdx5Cycle]);
 	}
 
+	[Fact]
+	public void AnInterstitialOnScreenOrLoadingHoldsTheOthersUntilItClosesOrFails()
+	{
+		Host.Frame();
+		var ads = Private<List<InterstitialAd>>(AdMob, "interstitialList");
+		InterstitialAd always = ads[ConstValue.IntersIdxAlways], fifth = ads[ConstValue.IntersIdx5Cycle], tenth = ads[ConstValue.IntersIdx10Cycle];
+		// 毎回の広告が出ている間に 5 回目を求めても重ねず、閉じたあと次に求めたときに出す
+		for (int i = 0; i < 4; i++) {
+			AdMob.ShowInters(ConstValue.IntersIdx5Cycle);
+		}
+		AdMob.ShowInters(ConstValue.IntersIdxAlways);
+		AdMob.ShowInters(ConstValue.IntersIdx5Cycle);
+		Host.Frame();
+		Assert.Equal(new[] { 1, 0 }, new[] { always.ShowCount, fifth.ShowCount });
+		AdMob.ShowInters(ConstValue.IntersIdx5Cycle);
+		Host.Frame();
+		Assert.Equal(1, fifth.ShowCount);
+
+		// 読み込みを待つ広告が失敗すると、待ちを解いて読み直す
+		tenth.Destroy();
+		for (int i = 0; i < 10; i++) {
+			AdMob.ShowInters(ConstValue.IntersIdx10Cycle);
+		}
+		tenth.FailToLoad();
+		Assert.True(ads[ConstValue.IntersIdx10Cycle] != tenth && ads[ConstValue.IntersIdx10Cycle].IsLoaded());
+		Assert.Equal(new[] { 1 }, shows(ConstValue.IntersIdxAlways, 1));
+	}
+
 
 	// 保存した 20 枠: 7 に動画アイテム、3 と 12 は空き、ほかは薬草（10G）。枠の上の帯 y 600 に 100 ずつ離して置く。
 	// 素材の出現時刻はいま（留守の分はない）、動画アイテムの出現時刻は video

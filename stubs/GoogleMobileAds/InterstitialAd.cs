@@ -1,6 +1,6 @@
 // Stand-in for the Google Mobile Ads (AdMob) plugin's InterstitialAd: an ad service that is not
-// rebuilt; no ads are fetched or shown. It loads at once; once shown, it is closed at the end of
-// the next frame, as a player closes it.
+// rebuilt; no ads are fetched or shown. It loads at once, unless a test makes the load fail; once
+// shown, it is closed at the end of the next frame, as a player closes it.
 using System;
 using UnityEngine;
 
@@ -15,6 +15,7 @@ namespace GoogleMobileAds.Api
 
 		public event EventHandler<EventArgs> AdLoaded;
 		public event EventHandler<EventArgs> AdClosed;
+		public event EventHandler<AdFailedToLoadEventArgs> AdFailedToLoad;
 
 		public InterstitialAd(string adUnitId)
 		{
@@ -26,6 +27,16 @@ namespace GoogleMobileAds.Api
 			if (AdLoaded != null)
 			{
 				AdLoaded(this, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>読み込みに失敗したことにする（テスト用）</summary>
+		public void FailToLoad()
+		{
+			loaded = false;
+			if (AdFailedToLoad != null)
+			{
+				AdFailedToLoad(this, new AdFailedToLoadEventArgs());
 			}
 		}
 
