@@ -441,6 +441,7 @@ public class DbData : SingletonMonoBehaviour<DbData> {
 		case "ticket":	TicketList = getTicketList (); break;
 		case "enemy":	EnemyList = getEnemyList (); break;
 		case "level_config":	LevelConfigList = getLevelConfigList (); break;
+		case "harvest_item":	HarvestItemList = getHarvestItemList (); break;
 		}
 	}
 }

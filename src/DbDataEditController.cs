@@ -277,12 +277,11 @@ public class DbDataEditController : MonoBehaviour
 	/// </summary>
 	public void OnClick_UpdateButton()
 	{
-		// データベース更新
-		this.dataUpdate();
-
-		// The message is set without checking dataUpdate's result, which is always true as
-		// written.
-		this.Message.text = "更新しました。";
+		// データベース更新（表を選ぶ前は何もしない）
+		if (this.dataUpdate())
+		{
+			this.Message.text = "更新しました。";
+		}
 	}
 	#endregion
 
@@ -316,6 +315,10 @@ public class DbDataEditController : MonoBehaviour
 	/// <returns>成功したらtrue、失敗したらfalse。</returns>
 	private bool dataUpdate()
 	{
+		if (this.selectedIndex < 0)
+		{
+			return false;
+		}
 		TableDefinition.Table table = this.tableDefinition.TableList[this.selectedIndex];
 		Dictionary<string, string> keyDic = new Dictionary<string, string>();
 

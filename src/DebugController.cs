@@ -138,8 +138,8 @@ public class DebugController : MonoBehaviour
 	/// <returns>成功ならtrue、失敗ならfalse。</returns>
 	private bool DataSet()
 	{
-		// Any parse or index error aborts the whole set and returns false, but fields assigned
-		// before the error keep their new values.
+		// Any parse or index error aborts the whole set and returns false; the saved data is then
+		// read back, so fields assigned before the error lose their new values.
 		try
 		{
 			for (int i = 0; i < this.textSettingList.Count; i++)
@@ -243,6 +243,7 @@ public class DebugController : MonoBehaviour
 		}
 		catch (Exception)
 		{
+			SingletonMonoBehaviour<GameData>.Instance.Load();
 			return false;
 		}
 	}

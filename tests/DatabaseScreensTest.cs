@@ -55,6 +55,9 @@ public class DatabaseScreensTest : GameTest
 		Host.Frame();
 		Assert.Equal(new[] { "monster", "item", "ticket", "enemy", "level_config" }, children(tables));
 		Assert.Equal("item", Find<Text>(tables + "/item/Text").text);
+		// 表を選ぶ前の更新は何もしない
+		edit.OnClick_UpdateButton();
+		Assert.Equal("", edit.Message.text);
 
 		select("item");
 		Assert.Equal(new[] { "item_id", "item_name", "sprite_name", "price" }, children(contents));
@@ -74,6 +77,12 @@ public class DatabaseScreensTest : GameTest
 		Host.Frame();
 		Assert.Equal(180, DbData.GetItem(2).Price);
 		Assert.Equal("S99_Debug", Application.loadedLevelName);
+
+		// 収穫物の表も、書くと読み直す
+		var columns = new List<TableDefinition.Column> { new TableDefinition.Column { Name = "harvest_item_id", PrimaryKey = true },
+			new TableDefinition.Column { Name = "popup_rate", DataType = TableDefinition.ColumnType.realValue } };
+		Db.DataUpdate("harvest_item", columns, new Dictionary<string, string> { { "harvest_item_id", "2" }, { "popup_rate", "0.3" } });
+		Assert.Equal(0.3, Db.HarvestItemList[1].PopupRate);
 	}
 
 	[Fact]
