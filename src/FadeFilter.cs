@@ -31,8 +31,8 @@ public class FadeFilter : SingletonMonoBehaviour<FadeFilter>
     {
         get
         {
-            // Also false between the two halves of FadeOutFadeIn, because that fade-out passes
-            // statusChangeable false.
+            // Also false after a FadeOut until a FadeIn or Cancel, and between the two halves of
+            // FadeOutFadeIn, because those fade-outs pass statusChangeable false.
             return currentState == State.Non;
         }
     }
@@ -74,7 +74,8 @@ public class FadeFilter : SingletonMonoBehaviour<FadeFilter>
 
         // テクスチャの初期化
         fadeTexture = new Texture2D(1, 1, TextureFormat.RGB24, false);
-        // fadeColor is applied through GUI.color at draw time, not written into this texture.
+        // The texture is white; fadeColor is applied through GUI.color at draw time.
+        fadeTexture.SetPixels(new Color[] { Color.white });
         fadeTexture.Apply();
     }
 
@@ -104,8 +105,9 @@ public class FadeFilter : SingletonMonoBehaviour<FadeFilter>
     /// </summary>
     public void Cancel()
     {
-        StopCoroutine("_FadeOut");
-        StopCoroutine("_FadeIn");
+        // フェードは IEnumerator で始めているので、名前では止まらない
+        StopAllCoroutines();
+        currentState = State.Non;
     }
 
     /// <summary>
@@ -126,8 +128,8 @@ public class FadeFilter : SingletonMonoBehaviour<FadeFilter>
     {
         // フェード色
         fadeColor = color;
-        // フェードアウトを開始
-        StartCoroutine(_FadeOut(period, border, action));
+        // フェードアウトを開始（覆ったまま、フェードインかキャンセルまで待つ）
+        StartCoroutine(_FadeOut(period, border, action, false));
     }
 
     /// <summary>

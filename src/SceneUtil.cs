@@ -81,7 +81,8 @@ public class SceneUtil
 
         if (SingletonMonoBehaviour<SoundManager>.Instance.IsPlay)
         {   
-            if (bgmRestart)
+            // With bgmRestart false, only a track that is already current is left alone.
+            if (bgmRestart || !bgmName.Equals(SingletonMonoBehaviour<SoundManager>.Instance.CurrentBgm))
             {
                 // Both BGM fades are started now, each over half the interval.
                 SingletonMonoBehaviour<SoundManager>.Instance.FadeOutBGM(interval);
@@ -90,7 +91,7 @@ public class SceneUtil
         }
         else
         {
-            if (bgmRestart)
+            if (bgmRestart || !bgmName.Equals(SingletonMonoBehaviour<SoundManager>.Instance.CurrentBgm))
             {
                 // Nothing is playing, so the new track fades in over the whole interval.
                 SingletonMonoBehaviour<SoundManager>.Instance.FadeInBGM(bgmName, fadeInterval);

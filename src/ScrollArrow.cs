@@ -87,8 +87,8 @@ public class ScrollArrow : MonoBehaviour
         if (this.first)
         {
             // The content must carry a HorizontalLayoutGroup or VerticalLayoutGroup that matches
-            // the orientation. Size is padding plus each child plus one spacing per child; e.g.
-            // padding 10+10, three 100-wide children and spacing 5 give 335.
+            // the orientation. Size is padding plus each child plus one spacing between children;
+            // e.g. padding 10+10, three 100-wide children and spacing 5 give 330.
             float viewSize = 0;
             float contentSize = 0;
 
@@ -117,7 +117,10 @@ public class ScrollArrow : MonoBehaviour
                         }
 
                         // 子の間隔
-                        contentSize += this.ScrollView.content.GetComponent<HorizontalLayoutGroup>().spacing;
+                        if (0 < i)
+                        {
+                            contentSize += this.ScrollView.content.GetComponent<HorizontalLayoutGroup>().spacing;
+                        }
                     }
 
                     // パディングの右幅
@@ -148,7 +151,10 @@ public class ScrollArrow : MonoBehaviour
                         }
 
                         // 子の間隔
-                        contentSize += this.ScrollView.content.GetComponent<VerticalLayoutGroup>().spacing;
+                        if (0 < i)
+                        {
+                            contentSize += this.ScrollView.content.GetComponent<VerticalLayoutGroup>().spacing;
+                        }
                     }
 
                     // パディングの下幅
@@ -171,10 +177,15 @@ public class ScrollArrow : MonoBehaviour
                 // The position at the first Update counts as the start of the scroll.
                 this.startPosition = pos;
                 this.prePosition = pos;
+                // 上矢印は先頭では隠す
+                if (this.Direction == DirectionType.Backward)
+                {
+                    this.gameObject.transform.position = this.hiddenPosition;
+                }
             }
 
-            // The first pass only records positions; the arrow keeps its scene placement until pos
-            // first changes.
+            // After the first pass a Forward arrow keeps its scene placement, and a Backward one
+            // stays hidden, until pos first changes.
             this.first = false;
         }
 

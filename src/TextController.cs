@@ -200,8 +200,8 @@ public class TextController : MonoBehaviour
 	/// テキスト非表示時の処理
 	/// </summary>
 	private void OnComplete_TextHidden() {
-		// The text is shown as stored, without the "<br>" replacement that TextFeed applies.
-		gameObject.GetComponent<Text>().text = StoryList[currentLine];
+		// "<br>" は TextFeed と同じく改行にする
+		gameObject.GetComponent<Text>().text = StoryList[currentLine].Replace("<br>", "\r\n");
 		iTween.ValueTo(gameObject, iTween.Hash(
 			"from", 0f,
 			"to", 1f,

@@ -136,7 +136,7 @@ public class EngineJobsTest : GameTest
 		ScrollArrow backward = arrow(long_, ScrollArrow.DirectionType.Backward);
 		Host.Frames(2);
 		Assert.Equal(new Vector3(300, 40, 0), forward.transform.position);
-		Assert.Equal(new Vector3(300, 40, 0), backward.transform.position);
+		Assert.Equal(new Vector3(10000, 10000, 0), backward.transform.position);
 
 		long_.content.anchoredPosition = new Vector2(-200, 0);
 		Host.Frame();

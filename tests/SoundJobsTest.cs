@@ -70,6 +70,30 @@ public class SoundJobsTest : GameTest
 		Host.Frame();
 		Assert.Equal("S9_Story", Application.loadedLevelName);
 		Assert.Equal("S9_bgm_1", Sound.CurrentBgm);
+
+		// restart なしでも、違う曲なら鳴らす
+		SceneUtil.SceneChange("S10_Harvest", "S10_bgm_1", 1f, Color.black, false);
+		TitleJobsTest.Arrive("S10_Harvest", "S10_bgm_1");
+	}
+
+	[Fact]
+	public void AFadeOutCoversUntilAFadeInAndCancelStopsAFadingSceneChange()
+	{
+		FadeFilter fade = SingletonMonoBehaviour<FadeFilter>.Instance;
+		fade.FadeOut(Color.black, 0.3f);
+		Host.Seconds(0.5f);
+		Assert.False(Faded);
+		fade.FadeIn(Color.black, 0.3f);
+		Host.Seconds(0.5f);
+		Assert.True(Faded);
+
+		Enter("S1_Title");
+		SceneUtil.SceneChange("S9_Story", 1f, Color.black);
+		Host.Seconds(0.2f);
+		fade.Cancel();
+		Host.Seconds(1f);
+		Assert.Equal("S1_Title", Application.loadedLevelName);
+		Assert.True(Faded);
 	}
 
 	[Fact]

@@ -394,7 +394,7 @@ namespace UnityEngine
 			}
 		}
 
-		private static void stopAll(MonoBehaviour owner)
+		internal static void stopAll(MonoBehaviour owner)
 		{
 			foreach (Coroutine co in coroutines) {
 				if (co.owner == owner) {

@@ -277,6 +277,11 @@ namespace UnityEngine
 		{
 			Host.StopCoroutines(this, methodName);
 		}
+
+		public void StopAllCoroutines()
+		{
+			Host.stopAll(this);
+		}
 	}
 
 	public class YieldInstruction
