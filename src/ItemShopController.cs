@@ -68,7 +68,7 @@ public class ItemShopController : MonoBehaviour {
 		}
 
 		// MOVIE REWARD
-		movieReward = GameObject.Find("AdfurikunMovieRewardUtility").GetComponent<AdfurikunMovieRewardUtility>();
+		movieReward = GameObject.Find("AdfurikunMovieRewardUtility")?.GetComponent<AdfurikunMovieRewardUtility>();
 		if (movieReward != null) {
 			/* ムービー終了時にコールバックを受け取るGameObjectを登録します */
 			movieReward.setMovieRewardSrcObject(gameObject);

@@ -193,7 +193,7 @@ public  class  MonsterDetailController :  MonoBehaviour
 		}
 
 		// 動画リワード
-		movieReward = GameObject.Find("AdfurikunMovieRewardUtility").GetComponent<AdfurikunMovieRewardUtility>();
+		movieReward = GameObject.Find("AdfurikunMovieRewardUtility")?.GetComponent<AdfurikunMovieRewardUtility>();
 		if(movieReward != null)
 		{
 			movieReward.setMovieRewardSrcObject( this.gameObject );

@@ -46,7 +46,7 @@ public class TicketsShopController : MonoBehaviour
 			count++;
 		}
 		
-		AdfurikunMovieRewardUtility unity = GameObject.Find("AdfurikunMovieRewardUtility").GetComponent<AdfurikunMovieRewardUtility>();
+		AdfurikunMovieRewardUtility unity = GameObject.Find("AdfurikunMovieRewardUtility")?.GetComponent<AdfurikunMovieRewardUtility>();
 		if(null != unity)
 		{
 			unity.setMovieRewardSrcObject(this.gameObject);
@@ -144,7 +144,7 @@ public class TicketsShopController : MonoBehaviour
 	public void OnClick_MovieButton()
 	{
 		MovieButton.interactable = false;
-		AdfurikunMovieRewardUtility unity = GameObject.Find("AdfurikunMovieRewardUtility").GetComponent<AdfurikunMovieRewardUtility>();
+		AdfurikunMovieRewardUtility unity = GameObject.Find("AdfurikunMovieRewardUtility")?.GetComponent<AdfurikunMovieRewardUtility>();
 		if(null != unity)
 		{
 			SingletonMonoBehaviour<SoundManager>.Instance.StopBGM();
@@ -181,7 +181,7 @@ public class TicketsShopController : MonoBehaviour
 			SingletonMonoBehaviour<GameData>.Instance.TicketsCount++;
 			SingletonMonoBehaviour<GameData>.Instance.Save();
 			
-			AdfurikunMovieRewardUtility unity = GameObject.Find("AdfurikunMovieRewardUtility").GetComponent<AdfurikunMovieRewardUtility>();
+			AdfurikunMovieRewardUtility unity = GameObject.Find("AdfurikunMovieRewardUtility")?.GetComponent<AdfurikunMovieRewardUtility>();
 			if(null != unity)
 			{
 				unity.reloadMovieReward();
@@ -192,7 +192,7 @@ public class TicketsShopController : MonoBehaviour
 			Screen.orientation = ScreenOrientation.Portrait;
 			SingletonMonoBehaviour<SoundManager>.Instance.PlayBGM("bgm_main");
 			
-			unity = GameObject.Find("AdfurikunMovieRewardUtility").GetComponent<AdfurikunMovieRewardUtility>();
+			unity = GameObject.Find("AdfurikunMovieRewardUtility")?.GetComponent<AdfurikunMovieRewardUtility>();
 			if(null != unity)
 			{
 				unity.reloadMovieReward();
