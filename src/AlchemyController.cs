@@ -121,7 +121,7 @@ public class AlchemyController : MonoBehaviour
 		}
 		
 		AdMobUtility adMobUtility = GameObject.Find("AdMobUtility").GetComponent<AdMobUtility>();
-		adMobUtility.ShowInters((int)AdmobPosition.TOP);
+		adMobUtility.ShowInters(ConstValue.IntersIdxAlways);
 	}
 	
 	

@@ -449,7 +449,7 @@ public class  BattleController :  MonoBehaviour
 		AdMobUtility ctrl = GameObject.Find("AdMobUtility").GetComponent<AdMobUtility>();
 		// The interstitial opens only after the result has fully faded in and the buttons are
 		// active again.
-		ctrl.ShowInters( 0 );
+		ctrl.ShowInters( ConstValue.IntersIdxAlways );
 	}
 
 	// ゲージ再描画

@@ -56,7 +56,7 @@ public class CollectionController : MonoBehaviour {
 		AdMobUtility ctrl2 = GameObject.Find("AdMobUtility").GetComponent<AdMobUtility>();
 		if( ctrl2 != null )
 		{
-			ctrl2.HideBanner(1);
+			ctrl2.HideBanner(AdmobPosition.BOTTOM);
 		}
 
 	}
@@ -73,7 +73,7 @@ public class CollectionController : MonoBehaviour {
 		AdMobUtility ctrl2 = GameObject.Find("AdMobUtility").GetComponent<AdMobUtility>();
 		if( ctrl2 != null )
 		{
-			ctrl2.ShowBanner(1);
+			ctrl2.ShowBanner(AdmobPosition.BOTTOM);
 		}
 	}
 

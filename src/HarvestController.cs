@@ -310,7 +310,7 @@ public class HarvestController : MonoBehaviour
 		// 出現した動画アイテムがしばらく取得されなかったら削除
 		if ( -1 < movieItemIndex )
 		{
-            var span = DateTime.Now - SingletonMonoBehaviour<GameData>.Instance.ItemPopupTimeList[ SingletonMonoBehaviour<DbData>.Instance.HarvestItemList.FindIndex( item => item.ItemType.Equals( 2 ) ) ];
+            var span = DateTime.Now - SingletonMonoBehaviour<GameData>.Instance.ItemPopupTimeList[ SingletonMonoBehaviour<DbData>.Instance.HarvestItemList.FindIndex( item => item.ItemType.Equals( (int)HarvestItemEntity.HarvestItemType.Movie ) ) ];
             // After 180 seconds an uncollected video item is removed and its slot freed.
             if ( 180d < span.Value.TotalSeconds )
 			{
@@ -510,14 +510,14 @@ public class HarvestController : MonoBehaviour
     //-------------------------
     private GameObject GetMovieItem()
     {
-        // Finds the video item by its ItemType of 2 and skips the Player child. Returns null when
+        // Finds the video item by its ItemType Movie and skips the Player child. Returns null when
         // none exists.
         for ( int i = 0; i < HarvestFrame.childCount; i++ )
         {
             var item = HarvestFrame.GetChild( i );
             if ( !"Player".Equals( item.name ) )
             {
-                if ( item.gameObject.GetComponent<HarvestItem>().ItemType == 2 )
+                if ( item.gameObject.GetComponent<HarvestItem>().ItemType == (int)HarvestItemEntity.HarvestItemType.Movie )
                 {
                     return item.gameObject;
                 }
@@ -616,7 +616,7 @@ public class HarvestController : MonoBehaviour
                 }
 
                 var item = SingletonMonoBehaviour<DbData>.Instance.HarvestItemList[ i ];
-                if ( item.ItemType.Equals( 2 ) )
+                if ( item.ItemType.Equals( (int)HarvestItemEntity.HarvestItemType.Movie ) )
                 {
                     // 動画アイテムは一つだけ
                     if ( -1 < movieItemIndex || !movieRewardStatus.Equals( AdfurikunMovieRewardUtility.ADF_MovieStatus.PREPARED ) )
@@ -671,7 +671,7 @@ public class HarvestController : MonoBehaviour
             lastPopupTime = DateTime.Now;
         }
 
-        if ( item.ItemType.Equals( 2 ) )
+        if ( item.ItemType.Equals( (int)HarvestItemEntity.HarvestItemType.Movie ) )
         {
             movieItemIndex = index;
         }

@@ -28,7 +28,7 @@ public class HarvestItem : MonoBehaviour
     //-------------------------
     void Start()
     {
-        if ( ItemType.Equals( 2 ) )
+        if ( ItemType.Equals( (int)HarvestItemEntity.HarvestItemType.Movie ) )
         {
             // 動画アイテムの場合
             movieReward = GameObject.Find( "AdfurikunMovieRewardUtility" ).GetComponent<AdfurikunMovieRewardUtility>();
@@ -104,7 +104,7 @@ public class HarvestItem : MonoBehaviour
     private void GetItem()
     {
         // 動画の用意がない動画アイテムは取らずに残す
-        if ( ItemType.Equals( 2 ) && ( movieReward == null || !movieReward.isPreparedMovieReward() ) )
+        if ( ItemType.Equals( (int)HarvestItemEntity.HarvestItemType.Movie ) && ( movieReward == null || !movieReward.isPreparedMovieReward() ) )
         {
             return;
         }
@@ -123,7 +123,7 @@ public class HarvestItem : MonoBehaviour
                 SingletonMonoBehaviour<GameData>.Instance.Experience += Experience;
                 break;
 
-            case 2: // 動画アイテム
+            case (int)HarvestItemEntity.HarvestItemType.Movie: // 動画アイテム
                 // Only stores the reward. The controller pays it out in its SUCCESS callback.
                 if ( movieReward != null && movieReward.isPreparedMovieReward() )
                 {

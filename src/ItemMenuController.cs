@@ -16,7 +16,7 @@ public class ItemMenuController : MonoBehaviour
         AdMobUtility admob = GameObject.Find("AdMobUtility").GetComponent<AdMobUtility>();
         // Needs an object named AdMobUtility in the scene; Find returns null otherwise and this
         // line throws.
-        admob.ShowInters(1);
+        admob.ShowInters(ConstValue.IntersIdx5Cycle);
     }
 
     public void OnClick_SilhouetteSelectButton()
@@ -25,7 +25,7 @@ public class ItemMenuController : MonoBehaviour
 
         // 広告
         AdMobUtility admob = GameObject.Find("AdMobUtility").GetComponent<AdMobUtility>();
-        admob.ShowInters(1);
+        admob.ShowInters(ConstValue.IntersIdx5Cycle);
     }
 
     public void OnClick_GoldSelectButton()
@@ -34,7 +34,7 @@ public class ItemMenuController : MonoBehaviour
 
         // 広告
         AdMobUtility admob = GameObject.Find("AdMobUtility").GetComponent<AdMobUtility>();
-        admob.ShowInters(1);
+        admob.ShowInters(ConstValue.IntersIdx5Cycle);
     }
 
     public void OnClick_ItemShopButton()
@@ -43,7 +43,7 @@ public class ItemMenuController : MonoBehaviour
 
         // 広告
         AdMobUtility admob = GameObject.Find("AdMobUtility").GetComponent<AdMobUtility>();
-        admob.ShowInters(1);
+        admob.ShowInters(ConstValue.IntersIdx5Cycle);
     }
 
     public void OnClick_SilhouetteShopButton()
@@ -52,7 +52,7 @@ public class ItemMenuController : MonoBehaviour
 
         // 広告
         AdMobUtility admob = GameObject.Find("AdMobUtility").GetComponent<AdMobUtility>();
-        admob.ShowInters(1);
+        admob.ShowInters(ConstValue.IntersIdx5Cycle);
     }
 
     public void OnClick_GoldShopButton()
@@ -61,6 +61,6 @@ public class ItemMenuController : MonoBehaviour
 
         // 広告
         AdMobUtility admob = GameObject.Find("AdMobUtility").GetComponent<AdMobUtility>();
-        admob.ShowInters(1);
+        admob.ShowInters(ConstValue.IntersIdx5Cycle);
     }
 }

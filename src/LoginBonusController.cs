@@ -65,7 +65,7 @@ public class LoginBonusController : MonoBehaviour
                 var utility = admob.GetComponent<AdMobUtility>();
                 if ( utility != null )
                 {
-                    utility.ShowInters( 0 );
+                    utility.ShowInters( ConstValue.IntersIdxAlways );
                 }
             }
         }

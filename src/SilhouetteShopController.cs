@@ -108,8 +108,8 @@ public class SilhouetteShopController : MonoBehaviour {
 				AdMobUtility adMob = obj.GetComponent<AdMobUtility>();
 				if(adMob != null) {
 					// Both banner slots are shown only when arriving from the story scene.
-					adMob.ShowBanner(0);
-					adMob.ShowBanner(1);
+					adMob.ShowBanner(AdmobPosition.TOP);
+					adMob.ShowBanner(AdmobPosition.BOTTOM);
 				}
 			}
 		}

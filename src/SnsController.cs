@@ -84,7 +84,7 @@ public class SnsController : MonoBehaviour
                         // 登録して6時間経過しているか
                         span = DateTime.Now - (DateTime)SingletonMonoBehaviour<GameData>.Instance.SnsRegistTime;
 
-                        if (360 <= span.TotalMinutes)
+                        if (ConstValue.SnsPostingSpan <= span.TotalMinutes)
                         {
                             // Resetting the show time restarts the 5-minute wait.
                             SingletonMonoBehaviour<GameData>.Instance.SnsPanelShowTime = DateTime.Now;

@@ -107,9 +107,8 @@ public class StoryController : MonoBehaviour
 
 			// チュートリアル画面から
 			case "S2_Tutorial":
-				// Opening story number 2 is used after the tutorial, a literal with the same value
-				// as the opening constant for the second part.
-				this.storyList = DbData.GetStory(storyTypeOpening, 2);
+				// Opening story number 2 is used after the tutorial.
+				this.storyList = DbData.GetStory(storyTypeOpening, storyNoOpening2);
 				this.TextControllerObj.NextSceneName = "S16_SilhouetteShop";
 				this.TextControllerObj.NextSceneBGM = "bgm_main";
 				this.TextControllerObj.Type = TextController.DisplayType.TextFeed;
@@ -123,10 +122,10 @@ public class StoryController : MonoBehaviour
 				// and the foreach below then throws.
 				switch (SingletonMonoBehaviour<GameData>.Instance.EndingStatus)
 				{
-					case 1:
+					case ConstValue.EndingType1:
 						this.storyList = DbData.GetStory(storyTypeEnding, storyNoEnding1);
 						break;
-					case 2:
+					case ConstValue.EndingType2:
 						this.storyList = DbData.GetStory(storyTypeEnding, storyNoEnding2);
 						break;
 				}
@@ -178,8 +177,8 @@ public class StoryController : MonoBehaviour
 			if (admob != null)
 			{
 				// Both banner slots, 0 and 1, are hidden so no ad covers the story text.
-				admob.HideBanner(0);
-				admob.HideBanner(1);
+				admob.HideBanner(AdmobPosition.TOP);
+				admob.HideBanner(AdmobPosition.BOTTOM);
 			}
 		}
 	}

@@ -48,7 +48,7 @@ public class TitleController : MonoBehaviour
 		SingletonMonoBehaviour<GameData>.Instance.Load ();
 
 		// ゲームクリアしていたらエンディングボタンを表示
-		if (SingletonMonoBehaviour<GameData>.Instance.EndingStatus != 0)
+		if (SingletonMonoBehaviour<GameData>.Instance.EndingStatus != (int)Common.EndingStatus.NoEnding)
 		{
 			// ボタン配置
 			this.StartButton.anchorMin = new Vector2(0.5f, 0.3f);
@@ -98,7 +98,7 @@ public class TitleController : MonoBehaviour
 				this.SetDefaultData();
 				SingletonMonoBehaviour<GameData>.Instance.IsFirstPlay = false;
 				// 初回のみストーリーへ
-				SceneUtil.SceneChange("S9_Story", "S9_bgm_1", 3.0f, Color.white, true);
+				SceneUtil.SceneChange("S9_Story", "S9_bgm_1", fadeInterval, Color.white, true);
 			}else{
 				GameObject admobObj = GameObject.Find("AdMobUtility");
 				if (admobObj != null) {
@@ -128,7 +128,7 @@ public class TitleController : MonoBehaviour
 		if (!pause) {
 			pause = true;
 			EndingButton.GetComponent<Button> ().interactable = false;
-			SceneUtil.SceneChange ("S11_GameClear", "S9_bgm_2", 3.0f, Color.white, true);
+			SceneUtil.SceneChange ("S11_GameClear", "S9_bgm_2", fadeInterval, Color.white, true);
 		}
 	}
 
@@ -162,7 +162,7 @@ public class TitleController : MonoBehaviour
 			SingletonMonoBehaviour<GameData>.Instance.DataClear ();
 			this.SetDefaultData ();
 			SingletonMonoBehaviour<GameData>.Instance.IsFirstPlay = false;
-			SceneUtil.SceneChange ("S9_Story", "S9_bgm_1", 3.0f, Color.white, true);
+			SceneUtil.SceneChange ("S9_Story", "S9_bgm_1", fadeInterval, Color.white, true);
 		}
 	}
 	/// <summary>

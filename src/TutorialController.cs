@@ -32,8 +32,8 @@ public class TutorialController : MonoBehaviour
 			AdMobUtility utility = adObj.GetComponent<AdMobUtility>();
 			if (null != utility)
 			{
-				utility.HideBanner((int)AdmobPosition.BOTTOM);
-				utility.HideBanner((int)AdmobPosition.TOP);
+				utility.HideBanner(AdmobPosition.BOTTOM);
+				utility.HideBanner(AdmobPosition.TOP);
 			}	
 		}
 	}
@@ -47,8 +47,8 @@ public class TutorialController : MonoBehaviour
 			AdMobUtility utility = adObj.GetComponent<AdMobUtility>();
 			if (null != utility)
 			{
-				utility.ShowBanner((int)AdmobPosition.BOTTOM);
-				utility.ShowBanner((int)AdmobPosition.TOP);
+				utility.ShowBanner(AdmobPosition.BOTTOM);
+				utility.ShowBanner(AdmobPosition.TOP);
 			}	
 		}
 	}
