@@ -87,7 +87,7 @@ public class CollectionController : MonoBehaviour {
 			// ローカル変数に代入しなければ、引数をreturn側に渡すことができない
 			var eventIndex = i;
 			// クローン
-			GameObject clone = (GameObject)Instantiate(MonsterPrefab);
+			GameObject clone = Instantiate(MonsterPrefab);
 			//	モンスター
 			clone.transform.SetParent(Monsters);
 			//	サイズを調整

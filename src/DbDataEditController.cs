@@ -94,7 +94,7 @@ public class DbDataEditController : MonoBehaviour
 		{
 			// One button per table, in XML order; its list position becomes the index passed to
 			// the click handler.
-			obj = (GameObject)Object.Instantiate(this.TableSelectButtonPrefab);
+			obj = Object.Instantiate(this.TableSelectButtonPrefab);
 			obj.transform.SetParent(GameObject.Find(DbDataEditController.tableListPath).transform);
 			obj.transform.localScale = new Vector3(1, 1, 1);
 			// The button is named after the table so the path lookups below and in the click
@@ -157,7 +157,7 @@ public class DbDataEditController : MonoBehaviour
 				// they get a listener that loads a record when editing ends.
 				if (column.PrimaryKey)
 				{
-					obj = (GameObject)Object.Instantiate(this.IntegerColumnPrefab);
+					obj = Object.Instantiate(this.IntegerColumnPrefab);
 					obj.transform.SetParent(this.Contents.transform);
 					obj.transform.localScale = new Vector3(1, 1, 1);
 					obj.name = column.Name;
@@ -173,14 +173,14 @@ public class DbDataEditController : MonoBehaviour
 					switch (column.DataType)
 					{
 						case TableDefinition.ColumnType.textValue:
-							obj = (GameObject)Object.Instantiate(this.TextColumnPrefab);
+							obj = Object.Instantiate(this.TextColumnPrefab);
 							break;
 						case TableDefinition.ColumnType.multiTextValue:
-							obj = (GameObject)Object.Instantiate(this.MultiTextColumnPrefab);
+							obj = Object.Instantiate(this.MultiTextColumnPrefab);
 							break;
 						// Integer, real and unknown types all use the integer prefab.
 						default:
-							obj = (GameObject)Object.Instantiate(this.IntegerColumnPrefab);
+							obj = Object.Instantiate(this.IntegerColumnPrefab);
 							break;
 					}
 					obj.transform.SetParent(this.Contents.transform);

@@ -640,7 +640,7 @@ public class HarvestController : MonoBehaviour
     //-------------------------
     private void popupHarvestItem( HarvestItemEntity item, int index )
     {
-        var itemObj = (GameObject)Instantiate( HarvestItemObj );
+        var itemObj = Instantiate( HarvestItemObj );
         itemObj.transform.SetParent( HarvestFrame );
         itemObj.GetComponent<Image>().sprite = SingletonMonoBehaviour<SpriteList>.Instance.GetHarvestItem( item.SpriteName );
 

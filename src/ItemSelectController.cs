@@ -24,7 +24,7 @@ public class ItemSelectController : MonoBehaviour
         itemList = new List<GameObject>();
         foreach ( var itemId in SingletonMonoBehaviour<GameData>.Instance.ItemList )
         {
-            var item = (GameObject)Instantiate( ItemPrefab );
+            var item = Instantiate( ItemPrefab );
             item.transform.SetParent( Items );
             item.transform.localScale = new Vector3( 1f, 1f, 1f );
             item.name = "Item" + index.ToString();

@@ -41,7 +41,7 @@ public class ItemShopController : MonoBehaviour {
 		}
 		int i = 0;
 		foreach (ItemEntity itemEntity in itemList) {
-			GameObject itemObject = Instantiate (ItemPrefab) as GameObject;
+			GameObject itemObject = Instantiate (ItemPrefab);
 			itemObject.transform.SetParent (Items);
 			itemObject.transform.localScale = new Vector3 (1, 1, 1);
 			itemObject.name = "Item" + i.ToString ();

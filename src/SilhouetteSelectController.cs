@@ -19,7 +19,7 @@ public class SilhouetteSelectController : MonoBehaviour {
 		monsterList = new List<int>();
 		foreach (bool status in SingletonMonoBehaviour<GameData>.Instance.SilhouetteStatusList) {
 			if (status) {
-				GameObject silhouetteObject = Instantiate(SilhouettePrefab) as GameObject;
+				GameObject silhouetteObject = Instantiate(SilhouettePrefab);
 				silhouetteObject.transform.SetParent(Silhouettes);
 				silhouetteObject.transform.localScale = new Vector3 (1, 1, 1);
 				silhouetteObject.name = "Silhouette" + i.ToString();

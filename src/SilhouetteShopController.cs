@@ -23,7 +23,7 @@ public class SilhouetteShopController : MonoBehaviour {
 			// Copied per iteration so each listener keeps its own index.
 			int eventIndex = i;
 			MonsterEntity entity = SingletonMonoBehaviour<DbData>.Instance.MonsterList [i];
-			GameObject silhouetteObject = Instantiate(SilhouettePrefab) as GameObject;
+			GameObject silhouetteObject = Instantiate(SilhouettePrefab);
 			silhouetteObject.transform.SetParent(Silhouettes);
 			silhouetteObject.transform.localScale = new Vector3 (1, 1, 1);
 			silhouetteObject.name = "Silhouette" + i.ToString();
@@ -122,7 +122,7 @@ public class SilhouetteShopController : MonoBehaviour {
 		if (entity.HintPrice != null) {
 			int eventIndex = index;
 			Destroy(silhouetteObjList[index]);
-			GameObject silhouetteObject = Instantiate(SilhouettePrefab) as GameObject;
+			GameObject silhouetteObject = Instantiate(SilhouettePrefab);
 			silhouetteObject.transform.SetParent(Silhouettes);
 			silhouetteObject.transform.localScale = new Vector3 (1, 1, 1);
 			silhouetteObject.name = "Silhouette" + index.ToString();
