@@ -42,8 +42,8 @@ public class Alchemist3DManager : MonoBehaviour {
 
 		for (int i = 0; i < ItemSpriteList.Count; i++) {
 			ItemObjList [i].SetActive (true);
-			Texture sprite = textureFromSprite (ItemSpriteList [i]);
-			ItemObjList [i].transform.GetChild (0).GetComponent<MeshRenderer> ().material.mainTexture = sprite;
+			Texture texture = textureFromSprite (ItemSpriteList [i]);
+			ItemObjList [i].transform.GetChild (0).GetComponent<MeshRenderer> ().material.mainTexture = texture;
 		}
 
 		foreach (GameObject p in Particles) {

@@ -281,10 +281,10 @@ public class  BattleController :  MonoBehaviour
 		DamageObj.GetComponent<Image> ().sprite = DamageSpriteList [rand];
 
 		// ダメージ文字をランダム選択
-		int rand2 = Random.Range(0,DamageTextList.Count);
+		int textIndex = Random.Range(0,DamageTextList.Count);
 
 		// ダメージ文字の大きさを変える
-		switch(rand2){
+		switch(textIndex){
 		case 0:
 			DamageObj.transform.localScale = new Vector3(1, 1, 1);
 			break;
@@ -297,7 +297,7 @@ public class  BattleController :  MonoBehaviour
 		}
 
 		// ダメージの文字の画像変更
-		DamageObj.transform.FindChild("DamageText").GetComponent<Image>().sprite = DamageTextList[rand2];
+		DamageObj.transform.FindChild("DamageText").GetComponent<Image>().sprite = DamageTextList[textIndex];
 
 		// DamageObjを表示させる
 		DamageObj.SetActive (true);

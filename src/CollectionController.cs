@@ -53,10 +53,10 @@ public class CollectionController : MonoBehaviour {
 			ctrl.Show();
 		}
 
-		AdMobUtility ctrl2 = GameObject.Find("AdMobUtility").GetComponent<AdMobUtility>();
-		if( ctrl2 != null )
+		AdMobUtility adMob = GameObject.Find("AdMobUtility").GetComponent<AdMobUtility>();
+		if( adMob != null )
 		{
-			ctrl2.HideBanner(AdmobPosition.BOTTOM);
+			adMob.HideBanner(AdmobPosition.BOTTOM);
 		}
 
 	}
@@ -70,10 +70,10 @@ public class CollectionController : MonoBehaviour {
 			ctrl.Hide();
 		}
 		
-		AdMobUtility ctrl2 = GameObject.Find("AdMobUtility").GetComponent<AdMobUtility>();
-		if( ctrl2 != null )
+		AdMobUtility adMob = GameObject.Find("AdMobUtility").GetComponent<AdMobUtility>();
+		if( adMob != null )
 		{
-			ctrl2.ShowBanner(AdmobPosition.BOTTOM);
+			adMob.ShowBanner(AdmobPosition.BOTTOM);
 		}
 	}
 

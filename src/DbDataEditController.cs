@@ -320,17 +320,17 @@ public class DbDataEditController : MonoBehaviour
 			return false;
 		}
 		TableDefinition.Table table = this.tableDefinition.TableList[this.selectedIndex];
-		Dictionary<string, string> keyDic = new Dictionary<string, string>();
+		Dictionary<string, string> data = new Dictionary<string, string>();
 
 		for (int i = 0; i < table.ColumnList.Count; i++)
 		{
 			// Every column's current text, keys included, is sent; empty fields are sent as empty
 			// strings.
 			string text = GameObject.Find(DbDataEditController.contentsPath + "/" + table.ColumnList[i].Name + "/Value").GetComponent<InputField>().text;
-			keyDic.Add(table.ColumnList[i].Name, text);
+			data.Add(table.ColumnList[i].Name, text);
 		}
 
-		SingletonMonoBehaviour<DbData>.Instance.DataUpdate(table.Name, table.ColumnList, keyDic);
+		SingletonMonoBehaviour<DbData>.Instance.DataUpdate(table.Name, table.ColumnList, data);
 
 		return true;
 	}

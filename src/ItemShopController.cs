@@ -14,23 +14,23 @@ public class ItemShopController : MonoBehaviour {
 	private AdfurikunMovieRewardUtility movieReward;
 
 	void Start () {
-		Dictionary<int, int> dictionary = new Dictionary<int, int>();
+		Dictionary<int, int> monsterIndexByReleaseItem = new Dictionary<int, int>();
 		foreach (MonsterEntity entity in SingletonMonoBehaviour<DbData>.Instance.MonsterList) {
 			// Monsters with no release item, or a release item of zero, do not gate any shop item.
 			if(entity.ReleaseItemId != null)
 			if(entity.ReleaseItemId != 0) {
 				// Maps a release item to its monster's table index; two monsters sharing a release
 				// item would throw on Add.
-				dictionary.Add(entity.ReleaseItemId.Value, SingletonMonoBehaviour<DbData>.Instance.MonsterList.IndexOf(entity));
+				monsterIndexByReleaseItem.Add(entity.ReleaseItemId.Value, SingletonMonoBehaviour<DbData>.Instance.MonsterList.IndexOf(entity));
 			}
 		}
 		itemList = new List<ItemEntity> ();
 		buyButtonList = new List<Button>();
 		foreach (ItemEntity entity in SingletonMonoBehaviour<DbData>.Instance.ItemList) {
-			if (dictionary.ContainsKey(entity.ItemId)) {
+			if (monsterIndexByReleaseItem.ContainsKey(entity.ItemId)) {
 				// Items are listed in table order until the first one whose monster is not yet
 				// made by alchemy; that item and every later item are left out, even ungated ones.
-				if (SingletonMonoBehaviour<GameData>.Instance.AlchemyStatusList[dictionary[entity.ItemId]]) {
+				if (SingletonMonoBehaviour<GameData>.Instance.AlchemyStatusList[monsterIndexByReleaseItem[entity.ItemId]]) {
 					itemList.Add (entity);
 				} else {
 					break;

@@ -46,13 +46,13 @@ public class TicketsShopController : MonoBehaviour
 			count++;
 		}
 		
-		AdfurikunMovieRewardUtility unity = GameObject.Find("AdfurikunMovieRewardUtility")?.GetComponent<AdfurikunMovieRewardUtility>();
-		if(null != unity)
+		AdfurikunMovieRewardUtility movieReward = GameObject.Find("AdfurikunMovieRewardUtility")?.GetComponent<AdfurikunMovieRewardUtility>();
+		if(null != movieReward)
 		{
-			unity.setMovieRewardSrcObject(this.gameObject);
-			if(!unity.isPreparedMovieReward())
+			movieReward.setMovieRewardSrcObject(this.gameObject);
+			if(!movieReward.isPreparedMovieReward())
 			{
-				unity.initializeMovieReward();
+				movieReward.initializeMovieReward();
 			}
 			else
 			{
@@ -144,11 +144,11 @@ public class TicketsShopController : MonoBehaviour
 	public void OnClick_MovieButton()
 	{
 		MovieButton.interactable = false;
-		AdfurikunMovieRewardUtility unity = GameObject.Find("AdfurikunMovieRewardUtility")?.GetComponent<AdfurikunMovieRewardUtility>();
-		if(null != unity)
+		AdfurikunMovieRewardUtility movieReward = GameObject.Find("AdfurikunMovieRewardUtility")?.GetComponent<AdfurikunMovieRewardUtility>();
+		if(null != movieReward)
 		{
 			SingletonMonoBehaviour<SoundManager>.Instance.StopBGM();
-			unity.playMovieReward();
+			movieReward.playMovieReward();
 		}
 	}
 	
@@ -181,10 +181,10 @@ public class TicketsShopController : MonoBehaviour
 			SingletonMonoBehaviour<GameData>.Instance.TicketsCount++;
 			SingletonMonoBehaviour<GameData>.Instance.Save();
 			
-			AdfurikunMovieRewardUtility unity = GameObject.Find("AdfurikunMovieRewardUtility")?.GetComponent<AdfurikunMovieRewardUtility>();
-			if(null != unity)
+			AdfurikunMovieRewardUtility movieReward = GameObject.Find("AdfurikunMovieRewardUtility")?.GetComponent<AdfurikunMovieRewardUtility>();
+			if(null != movieReward)
 			{
-				unity.reloadMovieReward();
+				movieReward.reloadMovieReward();
 			}
 			break;
 			
@@ -192,10 +192,10 @@ public class TicketsShopController : MonoBehaviour
 			Screen.orientation = ScreenOrientation.Portrait;
 			SingletonMonoBehaviour<SoundManager>.Instance.PlayBGM("bgm_main");
 			
-			unity = GameObject.Find("AdfurikunMovieRewardUtility")?.GetComponent<AdfurikunMovieRewardUtility>();
-			if(null != unity)
+			movieReward = GameObject.Find("AdfurikunMovieRewardUtility")?.GetComponent<AdfurikunMovieRewardUtility>();
+			if(null != movieReward)
 			{
-				unity.reloadMovieReward();
+				movieReward.reloadMovieReward();
 			}
 			break;
 			
