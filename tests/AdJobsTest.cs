@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Build 5/6: 広告（バナー、インタースティシャル）と収穫画面の動画報酬
+// 広告（バナー、インタースティシャル）と収穫画面の動画報酬
 public class AdJobsTest : GameTest
 {
 	private static AdMobUtility AdMob { get { return AdMobUtility.instance; } }

@@ -114,7 +114,7 @@ public class AlchemyJobsTest : GameTest
 	public void AlchemyRoomPutsPickedItemsInSlotsAndGoesToTheFusion()
 	{
 		AlchemyController c = homunculusRoom();
-		Assert.Equal(1, Private<List<InterstitialAd>>(AdMobUtility.instance, "interstitialList")[0].ShowCount);
+		Assert.Equal(1, Private<List<InterstitialAd>>(AdMobUtility.instance, "interstitialList")[ConstValue.IntersIdxAlways].ShowCount);
 		Assert.Equal("ホムンクルス", c.MonsterName.text);
 		Assert.Same(sprite("Silhouette/silhouette_3"), c.SilhouetteObj.sprite);
 		Assert.Equal(3, c.SelectedItems.transform.childCount);

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Build 4/6: バトル、錬金失敗、エンディングのスライド、浮遊オブジェクト
+// バトル、錬金失敗、エンディングのスライド、浮遊オブジェクト
 public class BattleJobsTest : GameTest
 {
 	// S7_Battle: インスペクタの値と、コードが名前で探す子
@@ -43,7 +43,7 @@ public class BattleJobsTest : GameTest
 	{
 		Data.MonsterList.AddRange(new[] { 1, 2 });
 		BattleController b = battle();
-		InterstitialAd ad = Private<List<InterstitialAd>>(AdMobUtility.instance, "interstitialList")[0];
+		InterstitialAd ad = Private<List<InterstitialAd>>(AdMobUtility.instance, "interstitialList")[ConstValue.IntersIdxAlways];
 		Assert.Equal(new[] { 1, 10 }, new[] { Data.EnemyId, Data.EnemyHP });
 		Assert.True((DateTime.Now - Data.BattleStartTime.Value).TotalSeconds < 5);
 		Assert.Equal(new[] { 1, 10 }, new[] { PlayerPrefs.GetInt("EnemyId"), PlayerPrefs.GetInt("EnemyHP") });

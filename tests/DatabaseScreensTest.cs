@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Build 2/6: DB データ編集画面とデバッグ画面
+// DB データ編集画面とデバッグ画面
 public class DatabaseScreensTest : GameTest
 {
 	private const string tables = "Canvas/TableInfo/Table/TableList";

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Build 1/6: 起動、セーブとロード、スクロール矢印
+// 起動、セーブとロード、スクロール矢印
 public class EngineJobsTest : GameTest
 {
 	private static void startLogo()
@@ -131,19 +131,19 @@ public class EngineJobsTest : GameTest
 	[Fact]
 	public void ScrollArrowsFollowTheContentAndSwitchOffWhenItFits()
 	{
-		ScrollRect long_ = view(5);
-		ScrollArrow forward = arrow(long_, ScrollArrow.DirectionType.Forward);
-		ScrollArrow backward = arrow(long_, ScrollArrow.DirectionType.Backward);
+		ScrollRect longView = view(5);
+		ScrollArrow forward = arrow(longView, ScrollArrow.DirectionType.Forward);
+		ScrollArrow backward = arrow(longView, ScrollArrow.DirectionType.Backward);
 		Host.Frames(2);
 		Assert.Equal(new Vector3(300, 40, 0), forward.transform.position);
 		Assert.Equal(new Vector3(10000, 10000, 0), backward.transform.position);
 
-		long_.content.anchoredPosition = new Vector2(-200, 0);
+		longView.content.anchoredPosition = new Vector2(-200, 0);
 		Host.Frame();
 		Assert.Equal(new Vector3(10000, 10000, 0), forward.transform.position);
 		Assert.Equal(new Vector3(300, 40, 0), backward.transform.position);
 
-		long_.content.anchoredPosition = new Vector2(-0.5f, 0);
+		longView.content.anchoredPosition = new Vector2(-0.5f, 0);
 		Host.Frame();
 		Assert.Equal(new Vector3(300, 40, 0), forward.transform.position);
 		Assert.Equal(new Vector3(10000, 10000, 0), backward.transform.position);

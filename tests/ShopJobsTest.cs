@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// issue 11: 素材ショップ、シルエットショップ / issue 6: 素材ショップの動画
+// 素材ショップ、シルエットショップ、素材ショップの動画
 public class ShopJobsTest : GameTest
 {
 	private static ItemShopController itemShop(int gold, params int[] owned)

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Build 3/6: BGM と効果音、レベルアップ、ステータス表示
+// BGM と効果音、レベルアップ、ステータス表示
 public class SoundJobsTest : GameTest
 {
 	private static AudioSource bgm { get { return Private<AudioSource>(Sound, "bgmSource"); } }

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// issue 7: ストアの開始、チケットパック、チケット一覧 / issue 6: チケットショップの動画
+// ストアの開始、チケットパック、チケット一覧、チケットショップの動画
 public class StoreJobsTest : GameTest
 {
 	public StoreJobsTest()

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 8: story, tutorial and ending; issue 9: the header menu
+// Story, tutorial and ending; the header menu
 public class StoryJobsTest : GameTest
 {
 	public StoryJobsTest()

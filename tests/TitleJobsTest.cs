@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 8: the title (new game, continue, restart)
+// The title (new game, continue, restart)
 public class TitleJobsTest : GameTest
 {
 	/// <summary>S1_Title: the TitleController with its buttons and a 400x300 harvest frame</summary>
